@@ -39,6 +39,7 @@ public class Blocks : MonoBehaviour
     {
         this.isFullyRotating = isFullyRotating;
         this.toTurnDegree = toTurnDegree;
+        this.speed = speed;
         // Speeds below 1 in magnitude hide the ring instead of rotating it.
         if (Mathf.Abs(speed) < 1)
         {
@@ -47,7 +48,6 @@ public class Blocks : MonoBehaviour
             return;
         }
         
-        this.speed = speed;
         canRotate = true;
         _transform.gameObject.SetActive(true);
     }
@@ -60,6 +60,9 @@ public class Blocks : MonoBehaviour
 
     public void continueRotation()
     {
+        // A ring hidden by a speed below 1 stays hidden.
+        if (Mathf.Abs(speed) < 1)
+            return;
         canRotate = true;
         _transform.gameObject.SetActive(true);
     }
