@@ -102,6 +102,13 @@ public static class Scene
             Engine.Frame(Step);
     }
 
+    /// <summary>A button is pressed only while it is on screen.</summary>
+    static void Press(GameObject button, Action click)
+    {
+        if (button.activeInHierarchy)
+            click();
+    }
+
     /// <summary>The texts on screen: the active Texts.</summary>
     public static string Screen() => "screen: " + string.Join(" | ", Object.FindObjectsOfType<Text>().Select(t => t.text));
 
@@ -112,7 +119,7 @@ public static class Scene
         switch (words.FirstOrDefault())
         {
             case "play":
-                UIController.instance.Play();
+                Press(UIController.instance.mainMenu, UIController.instance.Play);
                 break;
             case "tap":
                 Input.Click();
@@ -126,10 +133,10 @@ public static class Scene
                 Frames(1);
                 break;
             case "second":
-                UIController.instance.SecondChance();
+                Press(UIController.instance.secondChanceButton, UIController.instance.SecondChance);
                 break;
             case "restart":
-                UIController.instance.Restart();
+                Press(UIController.instance.gameOverScreen, UIController.instance.Restart);
                 break;
             default:
                 Console.WriteLine("commands: play, tap, wait SECONDS, key Z, second, restart");

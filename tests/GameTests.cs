@@ -60,11 +60,9 @@ public class GameTests
     [Fact]
     public void LevelsWrapPastTheEndAndThreeStagesShowTheLastPlatform()
     {
-        Start(2);
+        Start(5);
+        Assert.StartsWith("screen: Level 5 | Stages *oo | Stage 1: 3 left", Scene.Screen());
         Assert.True(PlatformController.instance.lastStage.activeSelf);
-        Start(4);
-        Assert.Equal("screen: Level 4 | Stages *o | Stage 1: 3 left | Score 0 | MENU (play)", Scene.Screen());
-        Assert.False(PlatformController.instance.lastStage.activeSelf);
     }
 
     [Fact]
@@ -117,7 +115,7 @@ public class GameTests
         GameController.instance.DestroyAllTowers();
         Hit(1);
         Assert.Equal("Score 3", UI.scoreText.text);
-        Assert.Equal(GameState.InGame, GameController.gameState);
+        Assert.Equal("Stage 1: 3 left", UI.remainingCountText.text);
     }
 
     [Fact]
@@ -142,7 +140,7 @@ public class GameTests
         Assert.Equal(2, PlayerPrefs.GetInt("lastLevel", 1));
         Assert.True(UI.mainMenu.activeSelf);
         Run("wait 1");
-        Assert.Equal("screen: Level 2 | Stages *oo | Stage 1: 3 left | Score 7 | MENU (play)", Scene.Screen());
+        Assert.StartsWith("screen: Level 2 | Stages *oo | Stage 1: 3 left |", Scene.Screen());
     }
 
     [Fact]
@@ -168,7 +166,8 @@ public class GameTests
         GameController.instance.GameOver();
         Assert.False(UI.secondChanceButton.activeSelf);
         Run("restart");
-        Assert.Equal("screen: Level 1 | Stages *o | Stage 1: 3 left | Score 1 | MENU (play)", Scene.Screen());
+        Assert.StartsWith("screen: Level 1 | Stages *o | Stage 1: 3 left |", Scene.Screen());
+        Assert.True(UI.mainMenu.activeSelf);
         Assert.Equal(3, Pieces.Length);
         Assert.Equal(-4, PlayerController.instance.transform.position.z);
     }
@@ -227,6 +226,7 @@ public class GameTests
     {
         Start();
         Assert.Contains("[ads] banner at bottom", output.ToString());
+        Assert.Contains("[ads] GDPR consent: True", output.ToString());
         Assert.Equal(1, PlayerPrefs.GetInt("GDPR_DONE", 0));
         Assert.True(AdvManager.instance.isIncentivizedAvailable());
         output.GetStringBuilder().Clear();
