@@ -16,7 +16,8 @@ public class GameTests
     void Start(int level = 1, params string[] commands)
     {
         PlayerPrefs.DeleteAll();
-        PlayerPrefs.SetInt("lastLevel", level);
+        if (level > 1)
+            PlayerPrefs.SetInt("lastLevel", level);
         GameController.gameState = GameState.Menu;
         Console.SetOut(output);
         Scene.Build();
