@@ -41,11 +41,8 @@ namespace UnityEngine
             Time.time = (float)time;
             Time.deltaTime = deltaTime;
             Input.NextFrame();
-            foreach (var b in Live<MonoBehaviour>().Where(b => !b.awoken))
-            {
-                b.awoken = true;
-                b.Send("Awake");
-            }
+            foreach (var b in Live<MonoBehaviour>())
+                b.Wake();
             foreach (var b in Live<MonoBehaviour>().Where(b => !b.started))
             {
                 b.started = true;
@@ -116,10 +113,7 @@ namespace UnityEngine
                 clone.components.Add(copy);
             }
             foreach (var b in clone.components.OfType<MonoBehaviour>())
-            {
-                b.awoken = true;
-                b.Send("Awake");
-            }
+                b.Wake();
             return clone;
         }
 
@@ -172,6 +166,14 @@ namespace UnityEngine
         public void StartCoroutine(IEnumerator routine) => Engine.Step(this, routine);
         public void Invoke(string method, float delay) => Engine.invokes.Add((this, method, Engine.time + delay));
         public void CancelInvoke(string method) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == method);
+
+        internal void Wake()
+        {
+            if (awoken)
+                return;
+            awoken = true;
+            Send("Awake");
+        }
 
         internal void Send(string message, object argument = null)
         {
