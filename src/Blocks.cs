@@ -24,8 +24,8 @@ public class Blocks : MonoBehaviour
             {
                 // PingPong sweeps 0 to 360 and back at |speed| degrees per second, shifted by
                 // toTurnDegree. For example, an offset of 15 gives -15 to 345.
-                float yeniZ2 = Mathf.PingPong(Time.time * Mathf.Abs(speed),360) - toTurnDegree;
-                _transform.localEulerAngles = new Vector3(0, yeniZ2, 0);        
+                float yeniY = Mathf.PingPong(Time.time * Mathf.Abs(speed),360) - toTurnDegree;
+                _transform.localEulerAngles = new Vector3(0, yeniY, 0);        
             }
             else
             {
