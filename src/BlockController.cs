@@ -49,10 +49,10 @@ public class BlockController : MonoBehaviour
         StageInfo stageInfo = currentLevelInfo.stages[currentStation - 1];
         
         float innerBlockDegreeSum = 0;
-        int innerBlockDegreeOperandSum = 0;
+        int innerOpenBlockCount = 0;
         
         float outerBlockDegreeSum = 0;
-        int outerBlockDegreeOperandSum = 0;
+        int outerOpenBlockCount = 0;
 
         // Every child is disabled first, so only the indexes listed for this stage stay active;
         // listed indexes at or beyond childCount are never reached.
@@ -66,7 +66,7 @@ public class BlockController : MonoBehaviour
                 // Each open block adds 15 degrees, so the average is 15 whenever any block is
                 // open, e.g. 3 blocks give 45 / 3 = 15.
                 innerBlockDegreeSum += 15f;
-                innerBlockDegreeOperandSum += 1;
+                innerOpenBlockCount += 1;
             }
         }
 
@@ -77,16 +77,16 @@ public class BlockController : MonoBehaviour
             {
                 outerCircle.transform.GetChild(i).gameObject.SetActive(true);
                 outerBlockDegreeSum += 15f;
-                outerBlockDegreeOperandSum += 1;
+                outerOpenBlockCount += 1;
             }
         }
 
         // The average becomes the swing offset; the zero check avoids 0 / 0 (NaN) when no block is
         // open.
         innerCircle.StartRotation(stageInfo.innerCircleSpeed, stageInfo.innerCircleIsFullRotating,
-            innerBlockDegreeOperandSum == 0 ? 0 : innerBlockDegreeSum / innerBlockDegreeOperandSum);
+            innerOpenBlockCount == 0 ? 0 : innerBlockDegreeSum / innerOpenBlockCount);
         
         outerCircle.StartRotation(stageInfo.outerCircleSpeed, stageInfo.outerCircleIsFullRotating,
-            outerBlockDegreeOperandSum == 0 ? 0 : outerBlockDegreeSum / outerBlockDegreeOperandSum);
+            outerOpenBlockCount == 0 ? 0 : outerBlockDegreeSum / outerOpenBlockCount);
     }
 }
