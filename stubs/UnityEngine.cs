@@ -310,25 +310,28 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Kept in a file beside the program, so saved values last from one start to the next.</summary>
+    /// <summary>Read once from a file beside the program and written back on each change, so saved values last from one start to the next.</summary>
     public static class PlayerPrefs
     {
         static string path = Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.txt");
 
-        static Dictionary<string, int> Load() => File.Exists(path)
+        static Dictionary<string, int> prefs = File.Exists(path)
             ? File.ReadAllLines(path).Select(l => l.Split('=')).ToDictionary(p => p[0], p => int.Parse(p[1]))
             : new();
 
-        public static int GetInt(string key, int defaultValue = 0) => Load().TryGetValue(key, out int value) ? value : defaultValue;
+        public static int GetInt(string key, int defaultValue = 0) => prefs.TryGetValue(key, out int value) ? value : defaultValue;
 
         public static void SetInt(string key, int value)
         {
-            var prefs = Load();
             prefs[key] = value;
             File.WriteAllLines(path, prefs.Select(p => p.Key + "=" + p.Value));
         }
 
-        public static void DeleteAll() => File.Delete(path);
+        public static void DeleteAll()
+        {
+            prefs.Clear();
+            File.Delete(path);
+        }
     }
 }
 
